@@ -20,20 +20,24 @@ static unsigned long long llBaseRead[MAX_DISKS], llBaseWrite[MAX_DISKS];
 static unsigned long long llLastBusy, llLastTotal;
 static int bRunning;
 
-/* Sectors read and written by one disk; /proc/diskstats counts 512-byte sectors. */
-static void ReadSectors(const char *name, unsigned long long *read, unsigned long long *write)
+/* Sectors read and written by each disk, in one pass over /proc/diskstats (512-byte sectors). */
+static void ReadSectors(unsigned long long *read, unsigned long long *write)
 {
     char line[512], dev[32];
     unsigned long long r, w;
+    unsigned int i;
     FILE *f = fopen("/proc/diskstats", "r");
-    *read = *write = 0;
+    memset(read, 0, uCount * sizeof *read);
+    memset(write, 0, uCount * sizeof *write);
     if (!f)
         return;
     while (fgets(line, sizeof line, f))
-        if (sscanf(line, "%*u %*u %31s %*u %*u %llu %*u %*u %*u %llu", dev, &r, &w) == 3 && strcmp(dev, name) == 0) {
-            *read = r;
-            *write = w;
-        }
+        if (sscanf(line, "%*u %*u %31s %*u %*u %llu %*u %*u %*u %llu", dev, &r, &w) == 3)
+            for (i = 0; i < uCount; i++)
+                if (strcmp(dev, sNames[i]) == 0) {
+                    read[i] = r;
+                    write[i] = w;
+                }
     fclose(f);
 }
 
@@ -84,9 +88,7 @@ void ResourceMonitorRelease(void)
 
 void ResetMonitor(void)
 {
-    unsigned int i;
-    for (i = 0; i < uCount; i++)
-        ReadSectors(sNames[i], &llBaseRead[i], &llBaseWrite[i]);
+    ReadSectors(llBaseRead, llBaseWrite);
     ReadCPU(&llLastBusy, &llLastTotal);
 }
 
@@ -107,15 +109,15 @@ void GetDiskMonitorData(MSG_DATA *msg, unsigned int *ArrSize, unsigned int *Disk
                         unsigned long long *DiskRead, unsigned long long *DiskWrite)
 {
     unsigned int i, uRoom = *ArrSize;
-    unsigned long long r, w, busy, total;
+    unsigned long long r, w, busy, total, llNowRead[MAX_DISKS], llNowWrite[MAX_DISKS];
     memset(msg, 0, sizeof *msg);
     *ArrSize = 0;
     if (!bRunning)
         return;
+    ReadSectors(llNowRead, llNowWrite);
     for (i = 0; i < uCount; i++) {
-        ReadSectors(sNames[i], &r, &w);
-        r = (r - llBaseRead[i]) * 512;
-        w = (w - llBaseWrite[i]) * 512;
+        r = (llNowRead[i] - llBaseRead[i]) * 512;
+        w = (llNowWrite[i] - llBaseWrite[i]) * 512;
         msg->llRead += r;
         msg->llWrite += w;
         if (i < uRoom) {
