@@ -25,7 +25,7 @@ namespace SelreMex.Tests
             string sLast = lines.Last();
             Assert.Equal("earlier " + sMessage, lines[lines.Length - 2]);
             Assert.EndsWith(" |=" + sMessage, sLast);
-            DateTime.ParseExact(sLast.Substring(0, sLast.Length - sMessage.Length - 3), "MM-dd-yyyy hh:mm:ss.fff", null);
+            DateTime.ParseExact(sLast.Substring(0, sLast.Length - sMessage.Length - 3), "MM-dd-yyyy HH:mm:ss.fff", null);
 
             Log.bLogOnOff = false;
             Log.LogWriter("not written " + sMessage);

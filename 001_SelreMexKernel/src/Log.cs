@@ -48,7 +48,7 @@ namespace SelreMex.Kernel
                     // The file is reopened and closed on every call, so no handle is held between
                     // writes.
                     var writer = TextWriter.Synchronized(File.AppendText(Path.Combine(Path.GetTempPath(), Assembly.GetExecutingAssembly().GetName().Name + "_" + DateTime.Now.ToString("MM_dd_yyyy") + ".log")));
-                    writer.WriteLine(string.Format("{0} |={1}", DateTime.Now.ToString("MM-dd-yyyy hh:mm:ss.fff"), sMessage));
+                    writer.WriteLine(string.Format("{0} |={1}", DateTime.Now.ToString("MM-dd-yyyy HH:mm:ss.fff"), sMessage));
 
                     writer.Flush();
                     writer.Dispose();

@@ -170,18 +170,22 @@ namespace NahimicMonitor
 
             // The 32-bit view is read first. The 64-bit view is tried only when the key is absent
             // there, not when the key exists but lacks the value.
-            RegistryKey regKey = RegistryKey.OpenBaseKey(hKey, RegistryView.Registry32);
-              regKey = regKey.OpenSubKey(sRegPath);
+            RegistryKey baseKey = RegistryKey.OpenBaseKey(hKey, RegistryView.Registry32);
+            RegistryKey regKey = baseKey.OpenSubKey(sRegPath);
+            baseKey.Dispose();
             if(regKey != null) {
                 sBuffer = (string)regKey.GetValue(sValueName, "");
+                regKey.Dispose();
             }
             else
             {
-              RegistryKey regKey64 = RegistryKey.OpenBaseKey(hKey, RegistryView.Registry64);
-              regKey64 = regKey64.OpenSubKey(sRegPath);
+              RegistryKey baseKey64 = RegistryKey.OpenBaseKey(hKey, RegistryView.Registry64);
+              RegistryKey regKey64 = baseKey64.OpenSubKey(sRegPath);
+              baseKey64.Dispose();
               if (regKey64 != null)
               {
                 sBuffer = (string)regKey64.GetValue(sValueName, "");
+                regKey64.Dispose();
               }
             }
 
