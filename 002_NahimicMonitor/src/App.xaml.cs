@@ -107,7 +107,7 @@ namespace NahimicMonitor
                 _mutex = Mutex.OpenExisting("NahimicMonitor");
                 System.Environment.Exit(0);
             }
-            catch (WaitHandleCannotBeOpenedException ex)
+            catch (WaitHandleCannotBeOpenedException)
             {
                 // Only the first copy gets here. It creates the mutex already owned, and the field
                 // keeps it alive for the app's lifetime so later copies still find it.
